@@ -44,6 +44,17 @@ namespace KNmHtedaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                try
+                {
+                    ((IClientChannel)com).Close();
+                }
+                catch (Exception)
+                {
+                    ((IClientChannel)com).Abort();
+                }
+            }
             ServiceWrapper<IKNmHtedaWCF> ServiceWrapper = new ServiceWrapper<IKNmHtedaWCF>(valueA, valueB);
             com = ServiceWrapper.Channel;
         }
@@ -295,13 +306,13 @@ namespace KNmHtedaBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
