@@ -1,10 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Xml.Serialization;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
-using System.Runtime.CompilerServices;
-using System.ServiceModel.Security;
 using KNmHtedaBD.ServiceReference;
 using KactusDiscovery;
 
@@ -75,7 +71,7 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 pDataOUT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -133,14 +129,14 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 pDataOUT = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parametros, ref OwnerData);
                 Params = "";
                 return pDataOUT;
             }
-            catch (TimeoutException e)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 pDataOUT = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parametros, ref OwnerData);
@@ -173,7 +169,7 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, pDataIN);
@@ -198,7 +194,7 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -223,7 +219,7 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -248,7 +244,7 @@ namespace KNmHtedaBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
