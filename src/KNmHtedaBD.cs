@@ -51,8 +51,7 @@ namespace KNmHtedaBD
                     ((IClientChannel)com).Abort();
                 }
             }
-            ServiceWrapper<IKNmHtedaWCF> ServiceWrapper = new ServiceWrapper<IKNmHtedaWCF>(valueA, valueB);
-            com = ServiceWrapper.Channel;
+            com = new ServiceWrapper<IKNmHtedaWCF>(valueA, valueB).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -288,9 +287,8 @@ namespace KNmHtedaBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int ret = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int ret = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return ret;
             }
@@ -357,8 +355,7 @@ namespace KNmHtedaBD
         {
             try
             {
-                DateTime valor = com.BuscarFechaServidor();
-                return valor;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -410,9 +407,8 @@ namespace KNmHtedaBD
         {
             try
             {
-                object[] pArrayPrograma = (object[])pArrPrograma;
                 object[] pOutput;
-                com.BuscarPathProgramaArreglo(pArrayPrograma, pStParams, pStTipUsua, pStCodUsua, out pOutput);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pOutput);
                 pDataOUT = pOutput;
             }
             catch (FaultException e)
@@ -440,9 +436,7 @@ namespace KNmHtedaBD
 
             try
             {
-                object[] input = (object[])pDataIN;
-                int ret = com.GenerarRMT(input);
-                return ret;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -468,8 +462,7 @@ namespace KNmHtedaBD
         {
             try
             {
-                object[] input = (object[])pDataIN;
-                com.AsignaEmpresa(input);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
